@@ -109,9 +109,9 @@ public class GameController : MonoBehaviour {
         LevelFailCanvas.gameObject.SetActive(false);
         HintWindow.SetActive(true);
 
-        AlignText[indexLevel].enabled = true;
+        AlignText[indexLevel - 1].enabled = true;
         Message = AlignText[indexLevel - 1].text;        
-        AlignText[indexLevel].text = string.Empty;
+        AlignText[indexLevel - 1].text = string.Empty;
             StartCoroutine(Wait_Hint());
             StartCoroutine(Wait_Hint_Remove());
 
@@ -228,7 +228,7 @@ public class GameController : MonoBehaviour {
     {
         foreach (char S1 in Message.ToCharArray())
         {
-            AlignText[indexLevel].text += S1;
+            AlignText[indexLevel - 1].text += S1;
             yield return 0;
             yield return new WaitForSeconds(0.001f);
         }

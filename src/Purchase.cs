@@ -48,6 +48,8 @@ public class Purchase : MonoBehaviour
         Score_Txt.text = "Free";
         PlayerShow[PlayerIndex].SetActive(true);
         ConsoliAds.Instance.LoadRewarded(3);
+        ConsoliAds.Instance.onRewardedVideoWatched = ifVideoWatched;
+        ConsoliAds.Instance.onRewardedVideoNotWatched = ifVideoNotWatched;
     }
     // Update is called once per frame
     void Update()

@@ -33,8 +33,8 @@ public class privacy : MonoBehaviour
 
     public void Agree()
     {
-        // This does not hide the panel now; it only takes effect on the next Start.
         PlayerPrefs.SetInt("Policy", 2);
+        priv_Policy.SetActive(false);
     }
 
     public void Exit()
