@@ -87,11 +87,20 @@ namespace UnityEngine
 
     public class AudioClip : Object { }
 
+    /// <summary>
+    /// Plays nothing, but prints each sound it is asked to start, so a run shows what is heard.
+    /// </summary>
     public class AudioSource : Behaviour
     {
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
+        {
+            System.Console.WriteLine("sound " + clip?.name);
+        }
 
-        public void PlayOneShot(AudioClip clip) { }
+        public void PlayOneShot(AudioClip clip)
+        {
+            System.Console.WriteLine("sound " + clip?.name);
+        }
     }
 
     public class AudioListener : Behaviour
