@@ -107,9 +107,10 @@ public class BusController : MonoBehaviour
         {
             if(_p.isSit)
             {
-                // Any seated passenger empties the parking bar and clears its own flag, so the
-                // same bar starts from zero for the destination stop.
+                // Any seated passenger empties the parking bar, shows the destination stop and
+                // clears its own flag, so the same bar starts from zero for the destination stop.
                 p_bar.fillAmount = 0;
+                _controller._EndPos[indexLevel - 1].SetActive(yes);
                 _p.isSit = false;
             }
         }
@@ -153,12 +154,13 @@ public class BusController : MonoBehaviour
         // check below be reached.
         p_bar.fillAmount += 0.005f;
 
-        if (p_bar.fillAmount == 1)
+        if (p_bar.fillAmount == 1 && !isReached)
         {
+            isReached = true;
             p_barBas.SetActive(no);
             p_bar.enabled = no;
             _controller._s_Emmisions[indexLevel - 1].SetActive(no);
-            gameObject.transform.localRotation = Quaternion.Lerp(transform.localRotation, Quaternion.Euler(0, 0, 0), Time.deltaTime * 1);
+            gameObject.transform.localRotation = Quaternion.Euler(0, 0, 0);
             StartCoroutine(wait());
             // Freezing the body holds the bus in place while the coroutine moves it and passengers
             // board.
@@ -231,7 +233,7 @@ public class BusController : MonoBehaviour
         BlankScreen.SetActive(true);
         yield return new WaitForSeconds(1f);
         // Only x and z follow shiftPos; the bus keeps its own height.
-        gameObject.transform.position = Vector3.Lerp(transform.position, new Vector3(shiftPos.transform.position.x, transform.position.y, shiftPos.transform.position.z), Time.deltaTime * 2f);
+        gameObject.transform.position = new Vector3(shiftPos.transform.position.x, transform.position.y, shiftPos.transform.position.z);
         yield return new WaitForSeconds(1f);
         BlankScreen.SetActive(false);
         foreach (Passengers _p in _passengers)

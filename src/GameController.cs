@@ -139,7 +139,7 @@ public class GameController : MonoBehaviour {
 
         foreach (BusController b in _bus)
         {
-			if(b.walkNow){
+			if(b.walkNow && !time_Check){
                 StartCoroutine(LavelUpCorForZoo());				
 			}
 		}

@@ -77,6 +77,7 @@ public class GuiControl : MonoBehaviour
 
 	public void Resume()
 	{
+		StopAllCoroutines ();
 		Time.timeScale = 1;
 		PlaySound ();
 		pausWindow.SetActive (false);
@@ -94,8 +95,8 @@ public class GuiControl : MonoBehaviour
 		TimeHint.SetActive (false);
 	}
     /// <summary>
-    /// The window shows at once, but time slows only after 4.5 s of scaled time. Resume does not
-    /// stop this coroutine.
+    /// The window shows at once, but time slows only after 4.5 s of scaled time. Resume stops this
+    /// coroutine, so an earlier resume keeps normal speed.
     /// </summary>
     IEnumerator PausWindow_Cor()
     {

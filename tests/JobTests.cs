@@ -306,11 +306,11 @@ public class JobTests
         Assert.False(Shown("Bar"));
         Assert.False(Shown("Start emission 1"));
         Assert.Equal(RigidbodyConstraints.FreezeAll, body.constraints);
-        Run("wait 4");
+        Run("stay sParking 200");
         Assert.True(Shown("Blank screen"));
         Run("wait 2");
         Assert.False(Shown("Blank screen"));
-        Assert.True(Get<Transform>("Bus 1").position.z > 0);
+        Assert.Equal(Get<Transform>("Shift point 1").position, Get<Transform>("Bus 1").position);
         Assert.True(Get<NavMeshAgent>("Passenger1").enabled);
         Assert.Equal("Walk", Get<Animator>("Passenger1").state);
         Assert.Equal(Get<Transform>("InTarget").position, Get<NavMeshAgent>("Passenger1").destination);
@@ -370,6 +370,7 @@ public class JobTests
         Assert.False(Shown("Pause"));
 
         Run("wait 2.4");
+        Assert.Equal(1, output.ToString().Split("sound Level up music").Length - 1);
         Assert.False(Shown("Star 1"));
         Run("wait 0.2");
         Assert.True(Shown("Star 1"));
@@ -423,6 +424,8 @@ public class JobTests
         Run("click Resume");
         Assert.Equal(1, Time.timeScale);
         Assert.False(Shown("Pause window"));
+        Run("click Pause", "wait 1", "click Resume", "wait 4");
+        Assert.Equal(1, Time.timeScale);
 
         Run("click Pause", "wait 5", "click Restart");
         Assert.Contains("ad: interstitial 2", output.ToString());
