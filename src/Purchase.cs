@@ -115,9 +115,7 @@ public class Purchase : MonoBehaviour
         ScoreLevels = PlayerPrefs.GetInt("TotalScore");
         PlayerPurchased = PlayerPrefs.GetInt(PlayerShow[PlayerIndex].name);
 
-        // When the score exactly equals the price, neither block runs and the buttons and label
-        // keep their previous state.
-        if (ScoreLevels > PlayerPrice[PlayerIndex] && PlayerIndex > 0)
+        if (ScoreLevels >= PlayerPrice[PlayerIndex] && PlayerIndex > 0)
         {
             if (PlayerPurchased == 0)
             {
@@ -174,7 +172,7 @@ public class Purchase : MonoBehaviour
         ScoreLevels = PlayerPrefs.GetInt("TotalScore");
         PlayerPurchased = PlayerPrefs.GetInt(PlayerShow[PlayerIndex].name);
 
-        if (ScoreLevels > PlayerPrice[PlayerIndex] && PlayerIndex > 0)
+        if (ScoreLevels >= PlayerPrice[PlayerIndex] && PlayerIndex > 0)
         {
             if (PlayerPurchased == 0)
             {
@@ -209,13 +207,13 @@ public class Purchase : MonoBehaviour
     }
 
     /// <summary>
-    /// Opens the buy confirmation only when the score exceeds the price, and the not-enough window
-    /// only when it is lower. An equal score opens neither.
+    /// Opens the buy confirmation when the score covers the price, and the not-enough window when
+    /// it is lower.
     /// </summary>
     public void ItemShow()
     {
         PlaySound();
-        if (ScoreLevels > PlayerPrice[PlayerIndex] && PlayerIndex > 0)
+        if (ScoreLevels >= PlayerPrice[PlayerIndex] && PlayerIndex > 0)
         {
             BuyCanvas.SetActive(true);
             BuyButton.SetActive(false);

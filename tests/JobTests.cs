@@ -174,6 +174,12 @@ public class JobTests
         Run("click Next", "click Buy");
         Assert.True(Shown("Not enough window"));
         Assert.False(Shown("Confirm window"));
+
+        PlayerPrefs.SetInt("TotalScore", 1000);
+        Run("click No watch", "click Prev", "click Next");
+        AssertShop("Coach", "$ 1000", false);
+        Run("click Buy");
+        Assert.True(Shown("Confirm window"));
     }
 
     [Fact]
