@@ -29,6 +29,7 @@ public static class Host
         AudioListener.volume = 1;
         Engine.quit = false;
         Engine.keys.Clear();
+        Engine.pressed.Clear();
         Scenes.Register();
         Engine.Load(0);
         Frames(0);
@@ -88,6 +89,7 @@ public static class Host
                 }
                 Console.WriteLine("held " + key);
                 Engine.keys.Add(key);
+                Engine.pressed.Add(key);
                 Frames(1);
                 Engine.keys.Clear();
                 break;

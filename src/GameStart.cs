@@ -49,9 +49,8 @@ public class GameStart : MonoBehaviour
 
     void Update()
     {
-        // GetKey is true on every frame the key is held, so Exit and its click sound repeat until
-        // the key is released.
-        if (Input.GetKey(KeyCode.Escape))
+        // GetKeyDown is true only on the frame the key goes down, so a held key opens Exit once.
+        if (Input.GetKeyDown(KeyCode.Escape))
         {
             Exit();
         }
@@ -92,7 +91,7 @@ public class GameStart : MonoBehaviour
     {
         PlaySound();
         Application.OpenURL("https://play.google.com/store/apps/details?id=com.example.busgame");
-        ExitWind.SetActive(false);
+        RateWind.SetActive(false);
     }
     public void ExitNow()
     {

@@ -236,6 +236,11 @@ namespace UnityEngine
         {
             return Engine.keys.Contains(key);
         }
+
+        public static bool GetKeyDown(KeyCode key)
+        {
+            return Engine.pressed.Contains(key);
+        }
     }
 
     class Routine
@@ -256,6 +261,10 @@ namespace UnityEngine
         public static readonly List<(string name, System.Action build)> scenes = new List<(string, System.Action)>();
         public static readonly List<GameObject> objects = new List<GameObject>();
         public static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
+        /// <summary>
+        /// Keys that went down for the next frame only; the frame clears them.
+        /// </summary>
+        public static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>();
         public static bool loaded, quit;
         internal static readonly List<Component> components = new List<Component>();
         internal static readonly List<Routine> routines = new List<Routine>();
@@ -301,6 +310,7 @@ namespace UnityEngine
                 if (routines.Contains(routine) && routine.frame < frame && time >= routine.until - 1e-9)
                     Step(routine);
             }
+            pressed.Clear();
             if (next >= 0)
                 Load(next);
         }

@@ -99,7 +99,8 @@ public class JobTests
         Assert.True(Shown("Exit window"));
         Run("click Exit later", "click Exit", "click Rate now");
         Assert.False(Shown("Exit window"));
-        Run("click Rate later", "click Exit now");
+        Assert.False(Shown("Rate window"));
+        Run("click Exit", "click Rate later", "click Exit now");
         string said = output.ToString();
         Assert.Contains("ad: initialize", said);
         Assert.Equal(2, said.Split("open URL https://play.google.com/store/apps/details?id=com.example.busgame").Length - 1);
