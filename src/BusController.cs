@@ -116,9 +116,9 @@ public class BusController : MonoBehaviour
         }
 
         // Releases the bus every frame while any last passenger is seated.
-        foreach (LastPassenger _dp in _lastPassenger)
+        foreach (LastPassenger _lp in _lastPassenger)
         {
-            if(_dp.isSit)
+            if(_lp.isSit)
             {
                 Unlick_Bus(yes);
             }

@@ -53,7 +53,7 @@ public class GameController : MonoBehaviour {
     bool time_Check;
 	public GameObject Rcc;
 
-    AudioSource clip;
+    AudioSource audioSource;
     public AudioClip levelUpMusic;
     public AudioClip levelFailMusic;
 	
@@ -83,7 +83,7 @@ public class GameController : MonoBehaviour {
 		_droper = FindObjectsOfType (typeof(DropPassanger)) as DropPassanger[];        
 		_passengers = FindObjectsOfType (typeof(Passengers)) as Passengers[];
         rcc_inputs = FindObjectOfType(typeof(RCC_MobileButtons)) as RCC_MobileButtons;
-        clip = GetComponent<AudioSource>();
+        audioSource = GetComponent<AudioSource>();
         StartCoroutine(CamFar_Cor());
 
         for (int i = 0; i < AlignText.Length; i++)
@@ -140,7 +140,7 @@ public class GameController : MonoBehaviour {
         foreach (BusController b in _bus)
         {
 			if(b.walkNow && !time_Check){
-                StartCoroutine(LavelUpCorForZoo());				
+                StartCoroutine(LavelUpCor());				
 			}
 		}
 
@@ -197,10 +197,10 @@ public class GameController : MonoBehaviour {
 	/// <summary>
 	/// Stars appear 2.5, 3.1 and 3.7 seconds after the win, in scaled time.
 	/// </summary>
-	IEnumerator LavelUpCorForZoo(){
+	IEnumerator LavelUpCor(){
         time_Check = true;
         Controlls(false);
-        clip.PlayOneShot(levelUpMusic);
+        audioSource.PlayOneShot(levelUpMusic);
 		LevelUpCanvas.gameObject.SetActive(true);
         yield return new WaitForSeconds(2.5f);
         star1.gameObject.SetActive(true);
@@ -216,7 +216,7 @@ public class GameController : MonoBehaviour {
 
     IEnumerator LavelFaildCor(bool level)
     {
-        clip.PlayOneShot(levelFailMusic);
+        audioSource.PlayOneShot(levelFailMusic);
         yield return new WaitForSeconds(1f);
         LevelFailCanvas.gameObject.SetActive(level);
         levelFailScore.text = totalScore.ToString();
