@@ -35,7 +35,6 @@ public class GameStart : MonoBehaviour
         Time.timeScale = 1;
         VolumeTrig = true;
         ExitWind.SetActive(false);
-        int cash = PlayerPrefs.GetInt("TotalScore");
 
         ConsoliAds.Instance.initialize(true);
         

@@ -309,9 +309,9 @@ public class Purchase : MonoBehaviour
     public void Description(float pow, int powText, float weight, int weightText, float grip, int gripText)
     {
         fillratio += Time.smoothDeltaTime;
-        power_br.fillAmount = Mathf.Lerp(000, pow, fillratio);
-        weight_bar.fillAmount = Mathf.Lerp(000, weight, fillratio);
-        grip_bar.fillAmount = Mathf.Lerp(000, grip, fillratio);
+        power_br.fillAmount = Mathf.Lerp(0, pow, fillratio);
+        weight_bar.fillAmount = Mathf.Lerp(0, weight, fillratio);
+        grip_bar.fillAmount = Mathf.Lerp(0, grip, fillratio);
 
         power_t.text = powText.ToString();
         weight_t.text = weightText.ToString();
@@ -325,7 +325,7 @@ public class Purchase : MonoBehaviour
     public void reset_Disctriptions()
     {
         power_br.fillAmount = 0;
-        weight_bar.fillAmount = 000;
+        weight_bar.fillAmount = 0;
         grip_bar.fillAmount = 0;
         fillratio = 0;
     }
